@@ -111,7 +111,7 @@ namespace TakeThisOrDie.Tests
             int highest = 0;
             for (int frame = 0; frame < 120; frame++)
             {
-                Boolean press = Array.IndexOf(pressFrames, frame) >= 0 && Array.IndexOf(pressFrames, frame) < presses;
+                Boolean press = Array.IndexOf(pressFrames, frame, 0, presses) >= 0;
                 step(game, 1, press ? new[] { Keys.W } : new Keys[0]);
                 highest = Math.Max(highest, 744 - player.getRec().Bottom);
             }
