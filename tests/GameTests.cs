@@ -146,7 +146,7 @@ namespace TakeThisOrDie.Tests
             Assert.Equal(1, player.getActiveBullet());
             for (int i = 0; i < 60 && target.getAliveStatus(); i++)
             {
-                game.updateFrame(new KeyboardState(), NoClick);
+                step(game, 1);
             }
 
             Assert.False(target.getAliveStatus());
