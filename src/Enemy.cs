@@ -163,9 +163,10 @@ namespace TakeThisOrDie
                     // white early.
                     _playerHurtTimer = 0;
                 }
-                // Also runs after the reset, so the next flash starts counting from 1 and lasts
-                // three calls.
-                _playerHurtTimer++;
+                else
+                {
+                    _playerHurtTimer++;
+                }
             }
         }
 

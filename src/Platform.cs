@@ -22,8 +22,7 @@ namespace TakeThisOrDie
             _image = newImage;
             _position = newPosition;
             _scale = 1.0f;
-            // Must run after _image is set; setTexture does not call it again, so a texture of a
-            // different size keeps the old origin.
+            // Must run after _image is set.
             setOrigin();
         }
 
@@ -57,8 +56,15 @@ namespace TakeThisOrDie
         ///</summary>
         public Color[] getColorData()
         {
-            _colorData = new Color[_image.Width * _image.Height];
-            _image.GetData(_colorData);
+            // Sampled at the scaled size of getRec, as Hit needs one colour for each pixel of the box.
+            Color[] imageData = new Color[_image.Width * _image.Height];
+            _image.GetData(imageData);
+            Rectangle rectangle = getRec();
+            _colorData = new Color[rectangle.Width * rectangle.Height];
+            for (int i = 0; i < _colorData.Length; i++)
+            {
+                _colorData[i] = imageData[(int)(i % rectangle.Width / _scale) + (int)(i / rectangle.Width / _scale) * _image.Width];
+            }
             return _colorData;
         }
 
@@ -67,9 +73,7 @@ namespace TakeThisOrDie
         ///</summary>
         public Rectangle getRec()
         {
-            // Uses unscaled image size, so with _scale other than 1 the drawn platform and this
-            // box differ.
-            _rectangle = new Rectangle((int)_position.X - (_image.Width / 2), (int)_position.Y - (_image.Height / 2), _image.Width, _image.Height);
+            _rectangle = new Rectangle((int)_position.X - (int)(_image.Width / 2 * _scale), (int)_position.Y - (int)(_image.Height / 2 * _scale), (int)(_image.Width * _scale), (int)(_image.Height * _scale));
             return _rectangle;
         }
 
@@ -95,6 +99,7 @@ namespace TakeThisOrDie
         public void setTexture(Texture2D newImage)
         {
             _image = newImage;
+            setOrigin();
         }
 
         ///<summary>

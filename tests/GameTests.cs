@@ -79,6 +79,13 @@ namespace TakeThisOrDie.Tests
             step(game, 12, Keys.D);
             Assert.False(player.getGroundedStatus());
             Assert.Equal(-1, player.getPlatformNumber());
+
+            Platform scaled = game.getPlatforms()[6];
+            scaled.setScale(2f);
+            player.setPosition(new Vector2(scaled.getPosition().X + 200, scaled.getPosition().Y - 80));
+            step(game, 30);
+            Assert.Equal(6, player.getPlatformNumber());
+            Assert.Equal(scaled.getPosition().Y - 24, player.getRec().Bottom);
         }
 
         [Fact]
