@@ -73,7 +73,7 @@ namespace TakeThisOrDie
         ///</summary>
         public Rectangle getRec()
         {
-            _rectangle = new Rectangle((int)_position.X - (int)(_image.Width / 2 * _scale), (int)_position.Y - (int)(_image.Height / 2 * _scale), (int)(_image.Width * _scale), (int)(_image.Height * _scale));
+            _rectangle = new Rectangle((int)_position.X - (int)(_origin.X * _scale), (int)_position.Y - (int)(_origin.Y * _scale), (int)(_image.Width * _scale), (int)(_image.Height * _scale));
             return _rectangle;
         }
 
