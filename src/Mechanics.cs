@@ -18,8 +18,7 @@ namespace TakeThisOrDie
         public int randomNumber(int min, int max)
         {
             // Next's upper bound is exclusive: randomNumber(1, 5) returns 1 to 4.
-            int temp = randomNum.Next(min, max);
-            return temp;
+            return randomNum.Next(min, max);
         }
 
         ///<summary>
@@ -59,8 +58,7 @@ namespace TakeThisOrDie
         public Vector2 AtoB(Vector2 A, Vector2 B)
         {
             // Returns B - A: AtoB((1,1),(4,5)) gives (3,4).
-            Vector2 temp = new Vector2(B.X - A.X, B.Y - A.Y);
-            return temp;
+            return new Vector2(B.X - A.X, B.Y - A.Y);
         }
 
 
