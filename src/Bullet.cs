@@ -74,7 +74,7 @@ namespace TakeThisOrDie
             _alive = newAliveStatus;
         }
 
-        ////<summary>
+        ///<summary>
         ///returns alive status as a boolean
         ///</summary>
         public Boolean getAliveStatus()
